@@ -1,0 +1,9 @@
+using System.Windows;
+
+namespace DPD6NConfig
+{
+    public partial class App : Application
+    {   
+    }
+    
+}
