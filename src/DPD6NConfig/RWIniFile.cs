@@ -140,7 +140,7 @@ namespace DPD6NConfig
                 // empty trailing element.
                 for (int index = 0; index < (bytesReturned - 1); index++)
                 {
-                    builder.Append((char)Marshal.ReadByte((IntPtr)(((int)returnedString) + index)));
+                    builder.Append((char)Marshal.ReadByte(returnedString, index));
                 }
             }
             finally

@@ -150,7 +150,7 @@ namespace Ini
                 // trailing element.
                 for (int index = 0; index < (bytesReturned - 1); index++)
                 {
-                    builder.Append((char)Marshal.ReadByte((IntPtr)(((int)returnedString) + index)));
+                    builder.Append((char)Marshal.ReadByte(returnedString, index));
                 }
             }
             finally
