@@ -183,7 +183,7 @@ long WritePrivateProfileString(const char *section, const char *key, const char 
         }
         free(text);
     }
-    f = changed ? fopen(file, "w") : NULL;
+    f = changed && file ? fopen(file, "w") : NULL;
     for (i = 0; f && i < n; i++)
         fprintf(f, "%s\n", lines[i].text);
     release(lines, n);
