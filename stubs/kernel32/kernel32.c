@@ -124,14 +124,12 @@ static int finish(char *buf, unsigned size, unsigned len)
 long WritePrivateProfileString(const char *section, const char *key, const char *value, const char *file)
 {
     int n, i, start, end, at = -1, changed = 1;
-    line_t *lines = load(file, &n);
+    line_t *lines;
     FILE *f;
     char *text;
     if (!section)
-    {
-        release(lines, n);
         return 0;
-    }
+    lines = load(file, &n);
     if (!find(lines, n, section, &start, &end))
         start = end = n;
     for (i = start + 1; key && i < end; i++)
@@ -157,8 +155,7 @@ long WritePrivateProfileString(const char *section, const char *key, const char 
     }
     else
     {
-        text = malloc(strlen(key) + strlen(value) + 2);
-        sprintf(text, "%s=%s", key, value);
+        asprintf(&text, "%s=%s", key, value);
         if (at >= 0)
         {
             free_line(&lines[at]);
@@ -168,8 +165,8 @@ long WritePrivateProfileString(const char *section, const char *key, const char 
         {
             if (start == n)
             {
-                char *header = malloc(strlen(section) + 3);
-                sprintf(header, "[%s]", section);
+                char *header;
+                asprintf(&header, "[%s]", section);
                 lines[n++] = make_line(header);
                 free(header);
                 end = n;
@@ -236,8 +233,7 @@ int GetPrivateProfileSection(const char *section, char *buf, unsigned size, cons
         {
             if (lines[i].kind != ENTRY)
                 continue;
-            entry = malloc(strlen(lines[i].name) + strlen(lines[i].value) + 2);
-            sprintf(entry, "%s=%s", lines[i].name, lines[i].value);
+            asprintf(&entry, "%s=%s", lines[i].name, lines[i].value);
             put(buf, size, &len, entry);
             free(entry);
         }
