@@ -22,7 +22,7 @@ namespace DPD6NConfig
         /// 写入INI文件
         /// </summary>
         [DllImport("kernel32")]
-        static extern long WritePrivateProfileString(string section, string key, string val, string filePath);
+        static extern int WritePrivateProfileString(string section, string key, string val, string filePath);
 
         /// <summary>
         /// 读取INI文件指定
@@ -31,7 +31,7 @@ namespace DPD6NConfig
         static extern int GetPrivateProfileString(string section, string key, string def, StringBuilder retVal, int size, string filePath);
 
         /// <summary>
-        /// Declared Ansi, so ReadSection turns each byte into one char.
+        /// Declared Ansi, so ReadSection decodes the buffer as ANSI text.
         /// </summary>
         [DllImport("kernel32", CharSet = CharSet.Ansi)]
         static extern int GetPrivateProfileSection(string section, IntPtr lpReturnedString, int nSize, string lpFileName);
@@ -110,7 +110,7 @@ namespace DPD6NConfig
         /// </summary>
         public string IniReadValue(string Section, string Key)
         {
-            StringBuilder temp = new StringBuilder(1023);
+            StringBuilder temp = new StringBuilder(2048);
             // A missing key and an empty value both return an empty string.
             int i = GetPrivateProfileString(Section, Key, "", temp, 2048, this.path);
             return temp.ToString();
@@ -120,7 +120,7 @@ namespace DPD6NConfig
         /// </summary>
         public string IniReadValue(string Section, string Key, string inipath)
         {
-            StringBuilder temp = new StringBuilder(1023);
+            StringBuilder temp = new StringBuilder(2048);
             int i = GetPrivateProfileString(Section, Key, "", temp, 2048, inipath);
             return temp.ToString();
 
@@ -138,9 +138,9 @@ namespace DPD6NConfig
                 int bytesReturned = GetPrivateProfileSection(section, returnedString, 0x40000, this.path);
                 // Skipping the last byte removes the null after the final entry, which avoids an
                 // empty trailing element.
-                for (int index = 0; index < (bytesReturned - 1); index++)
+                if (bytesReturned > 0)
                 {
-                    builder.Append((char)Marshal.ReadByte(returnedString, index));
+                    builder.Append(Marshal.PtrToStringAnsi(returnedString, bytesReturned - 1));
                 }
             }
             finally
@@ -171,7 +171,7 @@ namespace DPD6NConfig
 
         public string[] GetSectionNames(string inipath)
         {
-            IntPtr ptr = Marshal.AllocCoTaskMem(MaxSectionSize);
+            IntPtr ptr = Marshal.AllocCoTaskMem(MaxSectionSize * sizeof(char));
             string[] textArray1;
             try
             {
@@ -187,7 +187,7 @@ namespace DPD6NConfig
 
         public string[] GetSectionNames()
         {
-            IntPtr ptr = Marshal.AllocCoTaskMem(MaxSectionSize);
+            IntPtr ptr = Marshal.AllocCoTaskMem(MaxSectionSize * sizeof(char));
             string[] textArray1;
             try
             {
@@ -207,7 +207,7 @@ namespace DPD6NConfig
             {
                 throw new ArgumentNullException("sectionName");
             }
-            IntPtr ptr = Marshal.AllocCoTaskMem(MaxSectionSize);
+            IntPtr ptr = Marshal.AllocCoTaskMem(MaxSectionSize * sizeof(char));
             string[] textArray1;
             try
             {
@@ -232,7 +232,7 @@ namespace DPD6NConfig
             {
                 throw new ArgumentNullException("sectionName");
             }
-            IntPtr ptr = Marshal.AllocCoTaskMem(MaxSectionSize);
+            IntPtr ptr = Marshal.AllocCoTaskMem(MaxSectionSize * sizeof(char));
             try
             {
                 int num = GetPrivateProfileString(sectionName, null, null, ptr, MaxSectionSize, inipath);
@@ -262,7 +262,7 @@ namespace DPD6NConfig
             {
                 throw new ArgumentNullException("sectionName");
             }
-            IntPtr ptr = Marshal.AllocCoTaskMem(MaxSectionSize);
+            IntPtr ptr = Marshal.AllocCoTaskMem(MaxSectionSize * sizeof(char));
             string[] textArray1;
             try
             {

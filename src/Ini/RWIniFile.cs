@@ -23,7 +23,7 @@ namespace Ini
         /// 写入INI文件
         /// </summary>
         [DllImport("kernel32")]
-        static extern long WritePrivateProfileString(string section, string key, string val, string filePath);
+        static extern int WritePrivateProfileString(string section, string key, string val, string filePath);
 
         /// <summary>
         /// 读取INI文件指定
@@ -32,7 +32,7 @@ namespace Ini
         static extern int GetPrivateProfileString(string section, string key, string def, StringBuilder retVal, int size, string filePath);
 
         /// <summary>
-        /// Declared Ansi, so ReadSection reads the buffer one byte per character.
+        /// Declared Ansi, so ReadSection decodes the buffer as ANSI text.
         /// </summary>
         [DllImport("kernel32", CharSet = CharSet.Ansi)]
         static extern int GetPrivateProfileSection(string section, IntPtr lpReturnedString, int nSize, string lpFileName);
@@ -115,7 +115,7 @@ namespace Ini
         /// </summary>
         public string IniReadValue(string Section, string Key)
         {
-            StringBuilder temp = new StringBuilder(1023);
+            StringBuilder temp = new StringBuilder(2048);
             // The empty default means a missing key and an empty value both come back as an empty
             // string.
             int i = GetPrivateProfileString(Section, Key, "", temp, 2048, this.path);
@@ -126,7 +126,7 @@ namespace Ini
         /// </summary>
         public string IniReadValue(string Section, string Key, string inipath)
         {
-            StringBuilder temp = new StringBuilder(1023);
+            StringBuilder temp = new StringBuilder(2048);
             // Same as the overload above, but against inipath instead of the stored path.
             int i = GetPrivateProfileString(Section, Key, "", temp, 2048, inipath);
             return temp.ToString();
@@ -148,9 +148,9 @@ namespace Ini
                 int bytesReturned = GetPrivateProfileSection(section, returnedString, 0x40000, this.path);
                 // Stopping one short drops the null after the last entry, so Split adds no empty
                 // trailing element.
-                for (int index = 0; index < (bytesReturned - 1); index++)
+                if (bytesReturned > 0)
                 {
-                    builder.Append((char)Marshal.ReadByte(returnedString, index));
+                    builder.Append(Marshal.PtrToStringAnsi(returnedString, bytesReturned - 1));
                 }
             }
             finally
@@ -185,7 +185,7 @@ namespace Ini
         /// </summary>
         public string[] GetSectionNames(string inipath)
         {
-            IntPtr ptr = Marshal.AllocCoTaskMem(MaxSectionSize);
+            IntPtr ptr = Marshal.AllocCoTaskMem(MaxSectionSize * sizeof(char));
             string[] textArray1;
             try
             {
@@ -204,7 +204,7 @@ namespace Ini
         /// </summary>
         public string[] GetSectionNames()
         {
-            IntPtr ptr = Marshal.AllocCoTaskMem(MaxSectionSize);
+            IntPtr ptr = Marshal.AllocCoTaskMem(MaxSectionSize * sizeof(char));
             string[] textArray1;
             try
             {
@@ -227,7 +227,7 @@ namespace Ini
             {
                 throw new ArgumentNullException("sectionName");
             }
-            IntPtr ptr = Marshal.AllocCoTaskMem(MaxSectionSize);
+            IntPtr ptr = Marshal.AllocCoTaskMem(MaxSectionSize * sizeof(char));
             string[] textArray1;
             try
             {
@@ -253,7 +253,7 @@ namespace Ini
             {
                 throw new ArgumentNullException("sectionName");
             }
-            IntPtr ptr = Marshal.AllocCoTaskMem(MaxSectionSize);
+            IntPtr ptr = Marshal.AllocCoTaskMem(MaxSectionSize * sizeof(char));
             try
             {
                 int num = GetPrivateProfileString(sectionName, null, null, ptr, MaxSectionSize, inipath);
@@ -289,7 +289,7 @@ namespace Ini
             {
                 throw new ArgumentNullException("sectionName");
             }
-            IntPtr ptr = Marshal.AllocCoTaskMem(MaxSectionSize);
+            IntPtr ptr = Marshal.AllocCoTaskMem(MaxSectionSize * sizeof(char));
             string[] textArray1;
             try
             {

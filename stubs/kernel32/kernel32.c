@@ -121,7 +121,7 @@ static int finish(char *buf, unsigned size, unsigned len)
     return (int)len;
 }
 
-long WritePrivateProfileString(const char *section, const char *key, const char *value, const char *file)
+int WritePrivateProfileString(const char *section, const char *key, const char *value, const char *file)
 {
     int n, i, start, end, at = -1, changed = 1;
     line_t *lines;

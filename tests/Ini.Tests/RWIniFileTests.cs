@@ -11,6 +11,7 @@ namespace Ini.Tests
     public class RWIniFileTests : IDisposable
     {
         private readonly string file = Path.Combine(Path.GetTempPath(), Guid.NewGuid().ToString("N") + ".ini");
+        private readonly string longValue = new string('v', 1500);
 
         public void Dispose()
         {
@@ -30,9 +31,11 @@ namespace Ini.Tests
             ini.IniWriteValue("Net", "Host", "b");
             ini.IniWriteValue("Net", "Port", "22");
             ini.IniWriteValue("New", "Key", "v");
+            ini.IniWriteValue("New", "Long", longValue);
             Assert.Equal("b", ini.IniReadValue("Net", "Host"));
             Assert.Equal("22", ini.IniReadValue("Net", "Port"));
             Assert.Equal("v", ini.IniReadValue("New", "Key"));
+            Assert.Equal(longValue, ini.IniReadValue("New", "Long"));
             Assert.Equal("1", ini.IniReadValue("Other", "X"));
         }
 
@@ -42,14 +45,16 @@ namespace Ini.Tests
             RWIniFile ini = new RWIniFile();
             ini.IniWriteValue("Net", "Host", "c", file);
             Assert.Equal("c", ini.IniReadValue("Net", "Host", file));
+            ini.IniWriteValue("Net", "Long", longValue, file);
+            Assert.Equal(longValue, ini.IniReadValue("Net", "Long", file));
             Assert.Equal(new[] { "Net" }, ini.GetSectionNames(file));
         }
 
         [Fact]
         public void ReadSectionGivesEveryEntry()
         {
-            RWIniFile ini = WithText("[A]\nx = 1\n; note\ny=two words\n[B]\nz=3\n");
-            Assert.Equal(new[] { "x=1", "y=two words" }, ini.ReadSection("A"));
+            RWIniFile ini = WithText("[A]\nx = 1\n; note\ny=two words\nname=Grüße\n[B]\nz=3\n");
+            Assert.Equal(new[] { "x=1", "y=two words", "name=Grüße" }, ini.ReadSection("A"));
         }
 
         [Fact]
