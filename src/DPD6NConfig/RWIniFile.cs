@@ -172,33 +172,33 @@ namespace DPD6NConfig
         public string[] GetSectionNames(string inipath)
         {
             IntPtr ptr = Marshal.AllocCoTaskMem(MaxSectionSize * sizeof(char));
-            string[] textArray1;
+            string[] names;
             try
             {
                 int num = GetPrivateProfileSectionNames(ptr, MaxSectionSize, inipath);
-                textArray1 = ConvertNullSeperatedStringToStringArray(ptr, num);
+                names = ConvertNullSeperatedStringToStringArray(ptr, num);
             }
             finally
             {
                 Marshal.FreeCoTaskMem(ptr);
             }
-            return textArray1;
+            return names;
         }
 
         public string[] GetSectionNames()
         {
             IntPtr ptr = Marshal.AllocCoTaskMem(MaxSectionSize * sizeof(char));
-            string[] textArray1;
+            string[] names;
             try
             {
                 int num = GetPrivateProfileSectionNames(ptr, MaxSectionSize, path);
-                textArray1 = ConvertNullSeperatedStringToStringArray(ptr, num);
+                names = ConvertNullSeperatedStringToStringArray(ptr, num);
             }
             finally
             {
                 Marshal.FreeCoTaskMem(ptr);
             }
-            return textArray1;
+            return names;
         }
 
         public string[] GetKeyNames(string sectionName, string inipath)
@@ -208,18 +208,18 @@ namespace DPD6NConfig
                 throw new ArgumentNullException("sectionName");
             }
             IntPtr ptr = Marshal.AllocCoTaskMem(MaxSectionSize * sizeof(char));
-            string[] textArray1;
+            string[] keyNames;
             try
             {
                 // A null key asks for all key names in the section.
                 int num = GetPrivateProfileString(sectionName, null, null, ptr, MaxSectionSize, inipath);
-                textArray1 = ConvertNullSeperatedStringToStringArray(ptr, num);
+                keyNames = ConvertNullSeperatedStringToStringArray(ptr, num);
             }
             finally
             {
                 Marshal.FreeCoTaskMem(ptr);
             }
-            return textArray1;
+            return keyNames;
         }
 
 
@@ -236,12 +236,12 @@ namespace DPD6NConfig
             try
             {
                 int num = GetPrivateProfileString(sectionName, null, null, ptr, MaxSectionSize, inipath);
-                var textArray1= ConvertNullSeperatedStringToStringArray(ptr, num);
-                var keyvalues = new string[textArray1.Length];
-                for (int i=0; i < textArray1.Length; i++)
+                var keyNames= ConvertNullSeperatedStringToStringArray(ptr, num);
+                var keyvalues = new string[keyNames.Length];
+                for (int i=0; i < keyNames.Length; i++)
                 {
                     // One read per key, each against the same inipath.
-                    keyvalues[i] = IniReadValue(sectionName, textArray1[i], inipath);
+                    keyvalues[i] = IniReadValue(sectionName, keyNames[i], inipath);
                 }
 
                 return keyvalues;
@@ -263,17 +263,17 @@ namespace DPD6NConfig
                 throw new ArgumentNullException("sectionName");
             }
             IntPtr ptr = Marshal.AllocCoTaskMem(MaxSectionSize * sizeof(char));
-            string[] textArray1;
+            string[] keyNames;
             try
             {
                 int num = GetPrivateProfileString(sectionName, null, null, ptr, MaxSectionSize, path);
-                textArray1 = ConvertNullSeperatedStringToStringArray(ptr, num);
+                keyNames = ConvertNullSeperatedStringToStringArray(ptr, num);
             }
             finally
             {
                 Marshal.FreeCoTaskMem(ptr);
             }
-            return textArray1;
+            return keyNames;
         }
 
         public void ClearSection(string sectionName, string inipath)

@@ -186,17 +186,17 @@ namespace Ini
         public string[] GetSectionNames(string inipath)
         {
             IntPtr ptr = Marshal.AllocCoTaskMem(MaxSectionSize * sizeof(char));
-            string[] textArray1;
+            string[] names;
             try
             {
                 int num = GetPrivateProfileSectionNames(ptr, MaxSectionSize, inipath);
-                textArray1 = ConvertNullSeperatedStringToStringArray(ptr, num);
+                names = ConvertNullSeperatedStringToStringArray(ptr, num);
             }
             finally
             {
                 Marshal.FreeCoTaskMem(ptr);
             }
-            return textArray1;
+            return names;
         }
 
         /// <summary>
@@ -205,17 +205,17 @@ namespace Ini
         public string[] GetSectionNames()
         {
             IntPtr ptr = Marshal.AllocCoTaskMem(MaxSectionSize * sizeof(char));
-            string[] textArray1;
+            string[] names;
             try
             {
                 int num = GetPrivateProfileSectionNames(ptr, MaxSectionSize, path);
-                textArray1 = ConvertNullSeperatedStringToStringArray(ptr, num);
+                names = ConvertNullSeperatedStringToStringArray(ptr, num);
             }
             finally
             {
                 Marshal.FreeCoTaskMem(ptr);
             }
-            return textArray1;
+            return names;
         }
 
         /// <summary>
@@ -228,19 +228,19 @@ namespace Ini
                 throw new ArgumentNullException("sectionName");
             }
             IntPtr ptr = Marshal.AllocCoTaskMem(MaxSectionSize * sizeof(char));
-            string[] textArray1;
+            string[] keyNames;
             try
             {
                 // A null key makes the call return every key name in the section instead of one
                 // value.
                 int num = GetPrivateProfileString(sectionName, null, null, ptr, MaxSectionSize, inipath);
-                textArray1 = ConvertNullSeperatedStringToStringArray(ptr, num);
+                keyNames = ConvertNullSeperatedStringToStringArray(ptr, num);
             }
             finally
             {
                 Marshal.FreeCoTaskMem(ptr);
             }
-            return textArray1;
+            return keyNames;
         }
 
 
@@ -257,13 +257,13 @@ namespace Ini
             try
             {
                 int num = GetPrivateProfileString(sectionName, null, null, ptr, MaxSectionSize, inipath);
-                var textArray1= ConvertNullSeperatedStringToStringArray(ptr, num);
-                var keyvalues = new string[textArray1.Length];
-                for (int i=0; i < textArray1.Length; i++)
+                var keyNames= ConvertNullSeperatedStringToStringArray(ptr, num);
+                var keyvalues = new string[keyNames.Length];
+                for (int i=0; i < keyNames.Length; i++)
                 {
                     // Reads each key with a separate call, so the result is limited by
                     // IniReadValue's buffer per value rather than by MaxSectionSize.
-                    keyvalues[i] = IniReadValue(sectionName, textArray1[i], inipath);
+                    keyvalues[i] = IniReadValue(sectionName, keyNames[i], inipath);
                 }
 
                 return keyvalues;
@@ -290,17 +290,17 @@ namespace Ini
                 throw new ArgumentNullException("sectionName");
             }
             IntPtr ptr = Marshal.AllocCoTaskMem(MaxSectionSize * sizeof(char));
-            string[] textArray1;
+            string[] keyNames;
             try
             {
                 int num = GetPrivateProfileString(sectionName, null, null, ptr, MaxSectionSize, path);
-                textArray1 = ConvertNullSeperatedStringToStringArray(ptr, num);
+                keyNames = ConvertNullSeperatedStringToStringArray(ptr, num);
             }
             finally
             {
                 Marshal.FreeCoTaskMem(ptr);
             }
-            return textArray1;
+            return keyNames;
         }
 
         public void ClearSection(string sectionName, string inipath)
