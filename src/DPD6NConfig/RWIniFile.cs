@@ -112,7 +112,7 @@ namespace DPD6NConfig
         {
             StringBuilder temp = new StringBuilder(2048);
             // A missing key and an empty value both return an empty string.
-            int i = GetPrivateProfileString(Section, Key, "", temp, 2048, this.path);
+            GetPrivateProfileString(Section, Key, "", temp, 2048, this.path);
             return temp.ToString();
         }
         /// <summary>
@@ -121,7 +121,7 @@ namespace DPD6NConfig
         public string IniReadValue(string Section, string Key, string inipath)
         {
             StringBuilder temp = new StringBuilder(2048);
-            int i = GetPrivateProfileString(Section, Key, "", temp, 2048, inipath);
+            GetPrivateProfileString(Section, Key, "", temp, 2048, inipath);
             return temp.ToString();
 
         }

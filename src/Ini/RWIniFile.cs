@@ -118,7 +118,7 @@ namespace Ini
             StringBuilder temp = new StringBuilder(2048);
             // The empty default means a missing key and an empty value both come back as an empty
             // string.
-            int i = GetPrivateProfileString(Section, Key, "", temp, 2048, this.path);
+            GetPrivateProfileString(Section, Key, "", temp, 2048, this.path);
             return temp.ToString();
         }
         /// <summary>
@@ -128,7 +128,7 @@ namespace Ini
         {
             StringBuilder temp = new StringBuilder(2048);
             // Same as the overload above, but against inipath instead of the stored path.
-            int i = GetPrivateProfileString(Section, Key, "", temp, 2048, inipath);
+            GetPrivateProfileString(Section, Key, "", temp, 2048, inipath);
             return temp.ToString();
 
         }
